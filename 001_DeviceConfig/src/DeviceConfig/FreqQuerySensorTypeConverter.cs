@@ -1,0 +1,41 @@
+using System.ComponentModel;
+
+namespace DeviceConfig
+{
+    public class FreqQuerySensorTypeConverter : StringConverter
+    {
+        public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
+        {
+            return true;
+        }
+
+        public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
+        {
+            return true;
+        }
+
+        public override TypeConverter.StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
+        {
+            return new StandardValuesCollection(_valueList);
+        }
+
+        /// <summary>
+        /// The order of this list defines the wire values: entry i is sent as i + 1, so reordering
+        /// or inserting entries changes what the device receives. The device setting defaults to
+        /// entry 1.
+        /// </summary>
+        static public string[] _valueList = { "1-больше", "2", "3", "4-меньше" };
+
+        /// <summary>
+        /// Returns the 1-based position of the string, or 0xFF for a value that is not in the list,
+        /// including null.
+        /// </summary>
+        public static byte ToByte(string _data)
+        {
+            for (int i = 0; i < _valueList.Length; i++)
+                if (_data == _valueList[i])
+                    return (byte)++i;
+            return 0xFF;
+        }
+    }
+}

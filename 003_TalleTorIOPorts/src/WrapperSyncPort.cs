@@ -1,0 +1,124 @@
+using TalleTor;
+using System;
+using System.Collections.Generic;
+using System.Threading;
+
+namespace TalleTor.IO.Ports
+{
+    public class WrapperSyncPort : IDisposable
+    {
+        private ComPort CP;
+        private List<byte> Data;
+        private bool Flag;
+        private TimerCallback timerDelegate;
+        private bool TimeOut;
+        private int SensTimeOut;
+        private bool disposed;
+        private Timer TimerTimeOut;
+        private Timer TimerFlag;
+
+        #region Construction/Destruction
+        public WrapperSyncPort ( ComPort comport )
+        {
+            if ( comport == null ) 
+                throw new UserException("Объект порта равен null");
+
+            CP = comport;
+            CP.DataReceiveHandler += new DataReceive(Receive);
+            timerDelegate = new TimerCallback(CheckStatus);
+            // Both timers share CheckStatus. State 0 marks a quiet gap and 1 the overall limit.
+            // Both are created stopped.
+            TimerTimeOut = new Timer(timerDelegate, 1, -1, -1);
+            TimerFlag = new Timer(timerDelegate, 0, -1, -1);            
+        }
+
+        ~WrapperSyncPort ()
+        {
+            Dispose ( true );
+        }
+
+        public void Dispose ()
+        {
+            Dispose ( true );
+            GC.SuppressFinalize ( this );
+        }
+
+        private void Dispose ( bool disposing )
+        {
+            if ( !this.disposed )
+            {
+                TimerFlag.Dispose ();
+                TimerTimeOut.Dispose ();
+                this.disposed = true;
+            }
+        }
+        
+        #endregion
+        /// <summary>
+        /// The wait ends when no byte arrives for sensTimeOut ms, counted from the send or from the
+        /// last chunk. Receive stops the overall timer, so timeOut applies only before the first
+        /// byte and only if it is shorter than sensTimeOut. Example: with sensTimeOut 50 and chunks
+        /// at 10 and 30 ms, the call returns near 80 ms.
+        /// </summary>
+        public byte[] SendAndReceive(byte[] sendData, int sensTimeOut, int timeOut, bool close)
+        {
+            SensTimeOut = sensTimeOut;
+            Data = new List<byte>();
+            CP.Enabled = true;
+            Flag = false;
+            TimeOut = false;
+            CP.DataSend(sendData);
+            TimerTimeOut.Change(timeOut, -1);
+            TimerFlag.Change(SensTimeOut, -1);
+            
+            while (!Flag && !TimeOut)
+            {
+                Thread.Sleep(0);
+            }
+
+            // With close false the port stays open for the next call.
+            if (close) CP.Enabled = false;
+
+            return Data.ToArray();
+        }
+        
+        private void Receive(byte[] Data)
+        {
+            // This lock orders chunk handling against the timer callbacks, which also change the
+            // timers.
+            lock(this)
+            {
+                TimerTimeOut.Change(-1, -1);
+                TimerFlag.Change(-1, -1);
+
+                for (int i = 0; i < Data.Length; i++)
+                {
+                    this.Data.Add(Data[i]);
+                }
+
+                TimerFlag.Change(SensTimeOut, -1);
+            }
+        }
+
+        private void CheckStatus(object state)
+        {
+            lock(this)
+            {
+                TimerTimeOut.Change(-1, -1);
+                TimerFlag.Change(-1, -1);
+
+                switch ((int)state)
+                {
+                    case 0:
+                        Flag = true;
+                        break;
+                    case 1:
+                        TimeOut = true;
+                        break;
+                }
+            }
+        }
+        
+        
+    }
+}
