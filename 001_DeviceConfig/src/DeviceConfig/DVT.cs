@@ -3,7 +3,6 @@ using System.Resources;
 using System.ComponentModel;
 using System.Windows.Forms;
 using PropertyGridUtils;
-using SerializeUtil;
 using TalleTor;
 namespace DeviceConfig
 {

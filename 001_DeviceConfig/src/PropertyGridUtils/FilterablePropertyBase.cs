@@ -1,0 +1,96 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+
+namespace PropertyGridUtils
+{
+    /// <summary>
+    /// Offers a property marked DynamicPropertyFilter(name, showOn) only while property name holds
+    /// showOn. A property that others are filtered on refreshes the grid when it changes.
+    /// </summary>
+    [Serializable]
+    public class FilterablePropertyBase : ICustomTypeDescriptor
+    {
+        public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
+        {
+            PropertyDescriptorCollection all = TypeDescriptor.GetProperties(this, attributes, true);
+            var filterNames = new List<string>();
+            foreach (PropertyDescriptor pd in all)
+            {
+                var filter = (DynamicPropertyFilterAttribute)pd.Attributes[typeof(DynamicPropertyFilterAttribute)];
+                if (filter != null) filterNames.Add(filter.PropertyName);
+            }
+
+            var shown = new PropertyDescriptorCollection(null);
+            foreach (PropertyDescriptor pd in all)
+            {
+                var filter = (DynamicPropertyFilterAttribute)pd.Attributes[typeof(DynamicPropertyFilterAttribute)];
+                if (filter != null)
+                {
+                    PropertyDescriptor source = all[filter.PropertyName];
+                    object value = source == null ? null : source.GetValue(this);
+                    if (value == null || value.ToString() != filter.ShowOn) continue;
+                }
+                shown.Add(filterNames.Contains(pd.Name)
+                    ? TypeDescriptor.CreateProperty(GetType(), pd, new RefreshPropertiesAttribute(RefreshProperties.All))
+                    : pd);
+            }
+            return shown;
+        }
+
+        public PropertyDescriptorCollection GetProperties()
+        {
+            return GetProperties(null);
+        }
+
+        public AttributeCollection GetAttributes()
+        {
+            return TypeDescriptor.GetAttributes(this, true);
+        }
+
+        public string GetClassName()
+        {
+            return TypeDescriptor.GetClassName(this, true);
+        }
+
+        public string GetComponentName()
+        {
+            return TypeDescriptor.GetComponentName(this, true);
+        }
+
+        public TypeConverter GetConverter()
+        {
+            return TypeDescriptor.GetConverter(this, true);
+        }
+
+        public EventDescriptor GetDefaultEvent()
+        {
+            return TypeDescriptor.GetDefaultEvent(this, true);
+        }
+
+        public PropertyDescriptor GetDefaultProperty()
+        {
+            return TypeDescriptor.GetDefaultProperty(this, true);
+        }
+
+        public object GetEditor(Type editorBaseType)
+        {
+            return TypeDescriptor.GetEditor(this, editorBaseType, true);
+        }
+
+        public EventDescriptorCollection GetEvents(Attribute[] attributes)
+        {
+            return TypeDescriptor.GetEvents(this, attributes, true);
+        }
+
+        public EventDescriptorCollection GetEvents()
+        {
+            return TypeDescriptor.GetEvents(this, true);
+        }
+
+        public object GetPropertyOwner(PropertyDescriptor pd)
+        {
+            return this;
+        }
+    }
+}

@@ -1,0 +1,5 @@
+namespace TalleTor.IO.Ports
+{
+    //Обработчик принятых из порта данных
+    public delegate void DataReceive(byte[] data);
+}
