@@ -27,6 +27,8 @@ namespace DeviceConfig
             deviceList.SelectedIndexChanged += (s, e) => grid.SelectedObject = devices[deviceList.SelectedIndex];
 
             grid.Dock = DockStyle.Fill;
+            // A new sensor type offers another set of thresholds.
+            grid.PropertyValueChanged += (s, e) => grid.Refresh();
 
             linkList.DropDownStyle = ComboBoxStyle.DropDownList;
             linkList.Width = 200;

@@ -1,12 +1,11 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 
 namespace PropertyGridUtils
 {
     /// <summary>
     /// Offers a property marked DynamicPropertyFilter(name, showOn) only while property name holds
-    /// showOn. A property that others are filtered on refreshes the grid when it changes.
+    /// showOn. The grid that shows it refreshes after a change to see the new set.
     /// </summary>
     [Serializable]
     public class FilterablePropertyBase : ICustomTypeDescriptor
@@ -14,13 +13,6 @@ namespace PropertyGridUtils
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
             PropertyDescriptorCollection all = TypeDescriptor.GetProperties(this, attributes, true);
-            var filterNames = new List<string>();
-            foreach (PropertyDescriptor pd in all)
-            {
-                var filter = (DynamicPropertyFilterAttribute)pd.Attributes[typeof(DynamicPropertyFilterAttribute)];
-                if (filter != null) filterNames.Add(filter.PropertyName);
-            }
-
             var shown = new PropertyDescriptorCollection(null);
             foreach (PropertyDescriptor pd in all)
             {
@@ -31,9 +23,7 @@ namespace PropertyGridUtils
                     object value = source == null ? null : source.GetValue(this);
                     if (value == null || value.ToString() != filter.ShowOn) continue;
                 }
-                shown.Add(filterNames.Contains(pd.Name)
-                    ? TypeDescriptor.CreateProperty(GetType(), pd, new RefreshPropertiesAttribute(RefreshProperties.All))
-                    : pd);
+                shown.Add(pd);
             }
             return shown;
         }
