@@ -22,7 +22,7 @@ namespace TalleTor
             string[] userFiles;
             if (verticalSeek)
             {
-                userFiles = Directory.GetFileSystemEntries(path, "*.dll");
+                userFiles = Directory.GetFiles(path, "*.dll", SearchOption.AllDirectories);
             }
             else
             {
