@@ -20,16 +20,16 @@ namespace TalleTor.IO.Ports
         #region Construction/Destruction
         public WrapperSyncPort ( ComPort comport )
         {
-            if ( comport == null ) 
-                throw new UserException("Объект порта равен null");
-
-            CP = comport;
-            CP.DataReceiveHandler += new DataReceive(Receive);
             timerDelegate = new TimerCallback(CheckStatus);
             // Both timers share CheckStatus. State 0 marks a quiet gap and 1 the overall limit.
             // Both are created stopped.
             TimerTimeOut = new Timer(timerDelegate, 1, -1, -1);
             TimerFlag = new Timer(timerDelegate, 0, -1, -1);            
+            if ( comport == null ) 
+                throw new UserException("Объект порта равен null");
+
+            CP = comport;
+            CP.DataReceiveHandler += new DataReceive(Receive);
         }
 
         ~WrapperSyncPort ()

@@ -1,4 +1,6 @@
 using System.Diagnostics;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using TalleTor;
 using TalleTor.IO.Ports;
@@ -63,7 +65,13 @@ namespace DeviceConfig.Tests
                 Assert.Empty(sync.SendAndReceive(new byte[] { 1 }, 5000, 200, true));
                 Assert.InRange(clock.ElapsedMilliseconds, 200, 4000);
             }
-            Assert.Equal("Объект порта равен null", Assert.Throws<UserException>(() => new WrapperSyncPort(null)).Message);
+            // A half-made port's finalizer runs Dispose, and the test host swallows a finalizer's
+            // exception: so the constructor runs on a blank object, which is then disposed.
+            var half = (WrapperSyncPort)FormatterServices.GetUninitializedObject(typeof(WrapperSyncPort));
+            ConstructorInfo construct = typeof(WrapperSyncPort).GetConstructor(new[] { typeof(ComPort) });
+            var failure = Assert.Throws<TargetInvocationException>(() => construct.Invoke(half, new object[] { null }));
+            Assert.Equal("Объект порта равен null", Assert.IsType<UserException>(failure.InnerException).Message);
+            half.Dispose();
         }
     }
 }
