@@ -39,11 +39,18 @@ namespace TalleTor
                     parsingTypes = parsingAs.GetTypes();
                     foreach (Type T in parsingTypes)
                     {
-                        parsingObject = parsingAs.CreateInstance(T.FullName);
-                        if (parsingObject.GetType().GetInterface(findClass) != null)
-                        {    //При нахождении реализующих интерфейс классов, данные добавляются в коллекцию
+                        //Тип, экземпляр которого не создаётся, пропускается, поиск в библиотеке продолжается
+                        try
+                        {
+                            parsingObject = parsingAs.CreateInstance(T.FullName);
+                            if (parsingObject.GetType().GetInterface(findClass) != null)
+                            {    //При нахождении реализующих интерфейс классов, данные добавляются в коллекцию
 
-                            ATypes.Add(T);
+                                ATypes.Add(T);
+                            }
+                        }
+                        catch
+                        {
                         }
 
                     }

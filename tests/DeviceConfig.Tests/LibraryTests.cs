@@ -56,13 +56,13 @@ namespace DeviceConfig.Tests
         }
 
         [Fact]
-        public void ClassFinderLooksInSubfoldersOnlyWithVerticalSeek()
+        public void ClassFinderLooksInSubfoldersOnlyWithVerticalSeekAndGoesPastTypesItCannotMake()
         {
             string dir = Path.Combine(Path.GetTempPath(), UniqueName.GetName("finder"));
             Directory.CreateDirectory(Path.Combine(dir, "sub"));
             var options = new CompilerParameters { OutputAssembly = Path.Combine(dir, "sub", "Plugin.dll") };
             CompilerResults built = new CSharpCodeProvider().CompileAssemblyFromSource(options,
-                "public class Plugin : System.ICloneable { public object Clone() { return this; } }");
+                "public abstract class Base { } public class Plugin : Base, System.ICloneable { public object Clone() { return this; } }");
             Assert.False(built.Errors.HasErrors);
 
             Assert.Equal(new[] { "Plugin" }, new ClassFinder("ICloneable", dir, true).Types.Select(t => t.Name));
