@@ -8,10 +8,10 @@ namespace TalleTor {
         public static void Save(object obj, string fileName) {
             if (obj != null) {
                 try {
-                    Stream fStream = File.Create(fileName);
-                    SoapFormatter sFormat = new SoapFormatter();
-                    sFormat.Serialize(fStream, obj);
-                    fStream.Close();
+                    using (Stream fStream = File.Create(fileName)) {
+                        SoapFormatter sFormat = new SoapFormatter();
+                        sFormat.Serialize(fStream, obj);
+                    }
                 } catch (Exception e) {
                     throw new UserException("Не удалось сохранить объект. Текст ошибки: " + e.Message);
                 }
@@ -25,10 +25,11 @@ namespace TalleTor {
                 SoapFormatter sFormat = new SoapFormatter();
                 try {
                     object oFormat = sFormat.Deserialize(fStream);
-                    fStream.Close();
                     return oFormat;
                 } catch {
                     throw new UserException("Файл профиля некорректен");
+                } finally {
+                    fStream.Close();
                 }
             } else {
                 throw new UserException("Файл не найден");
