@@ -47,6 +47,8 @@ namespace TalleTor.IO.Ports
         {
             if ( !this.disposed )
             {
+                // The port may outlive the wrapper, so the wrapper stops taking what it receives.
+                if ( CP != null ) CP.DataReceiveHandler -= new DataReceive(Receive);
                 TimerFlag.Dispose ();
                 TimerTimeOut.Dispose ();
                 this.disposed = true;
@@ -67,9 +69,10 @@ namespace TalleTor.IO.Ports
             CP.Enabled = true;
             Flag = false;
             TimeOut = false;
-            CP.DataSend(sendData);
+            // The timers are armed before the send, so an answer that comes at once stops them.
             TimerTimeOut.Change(timeOut, -1);
             TimerFlag.Change(SensTimeOut, -1);
+            CP.DataSend(sendData);
             
             while (!Flag && !TimeOut)
             {
@@ -79,7 +82,11 @@ namespace TalleTor.IO.Ports
             // With close false the port stays open for the next call.
             if (close) CP.Enabled = false;
 
-            return Data.ToArray();
+            // A chunk may still be arriving, so the list is read under Receive's lock.
+            lock(this)
+            {
+                return Data.ToArray();
+            }
         }
         
         private void Receive(byte[] Data)

@@ -30,7 +30,7 @@ namespace DeviceConfig.Tests
         }
 
         [Fact]
-        public async Task SendAndReceiveCollectsTheAnswerChunksUntilAQuietGapThenCloses()
+        public async Task SendAndReceiveCollectsTheAnswerChunksUntilAQuietGapThenClosesAndLetsGoOnDispose()
         {
             using (var line = new VirtualLine())
             using (var far = line.OpenFar())
@@ -51,6 +51,12 @@ namespace DeviceConfig.Tests
                 Assert.Equal(new byte[] { 0xA0, 0xA1 }, await device);
                 Assert.Equal(new byte[] { 0x10, 0x11, 0x12 }, answer);
                 Assert.False(port.Enabled);
+
+                // A disposed wrapper lets go of the port, which takes what arrives later.
+                sync.Dispose();
+                port.Enabled = true;
+                far.Write(new byte[] { 0x13 }, 0, 1);
+                VirtualLine.Arrive(port, 1);
             }
         }
 
