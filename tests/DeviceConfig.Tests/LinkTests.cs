@@ -70,7 +70,7 @@ namespace DeviceConfig.Tests
         }
 
         [Fact]
-        public void NetworkLinkSendsTheMarkerAndThePacketToTheAddressItsDialogKeeps()
+        public void NetworkLinkSendsTheMarkerAndThePacketToTheAddressItsDialogKeepsThenCloses()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -91,6 +91,7 @@ namespace DeviceConfig.Tests
                     var got = new byte[11];
                     for (int n = 0; n < got.Length; ) n += centre.GetStream().Read(got, n, got.Length - n);
                     Assert.Equal(new byte[] { 0x3b }.Concat(device.PacketEncode()), got);
+                    Assert.Equal(0, centre.GetStream().Read(got, 0, 1));
                 }
             }
             finally

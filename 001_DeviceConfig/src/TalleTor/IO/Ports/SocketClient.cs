@@ -29,14 +29,16 @@ namespace TalleTor.IO.Ports
         #endregion
         #region DataSend
         /// <summary>
-        /// Opens a new connection on every call. Null data sends nothing.
+        /// Opens a new connection on every call and closes it after the send. Null data sends nothing.
         /// </summary>
         public void DataSend(byte[] aData)
         {
             if (aData != null)
             {
-                TcpClient TC = new TcpClient(ipAddress, ipPort);
-                TC.Client.Send(aData);
+                using (TcpClient TC = new TcpClient(ipAddress, ipPort))
+                {
+                    TC.Client.Send(aData);
+                }
             }
         }
         #endregion
