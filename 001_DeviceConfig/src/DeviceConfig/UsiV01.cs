@@ -521,8 +521,14 @@ namespace DeviceConfig {
                 case 0:
                     // The port is opened only for the duration of this one send.
                     CP.Enabled = true;
-                    CP.DataSend(data);
-                    CP.Enabled = false;
+                    try
+                    {
+                        CP.DataSend(data);
+                    }
+                    finally
+                    {
+                        CP.Enabled = false;
+                    }
                     break;
                 case 1:
                     // In network mode the packet is sent with one extra leading byte, 0x3b, and
@@ -617,6 +623,8 @@ namespace DeviceConfig {
             // cell.
             b.MakeTransparent();
             e.Graphics.DrawImage(b,r);
+            // Each lookup makes a new bitmap, so it is released once drawn.
+            b.Dispose();
             return;
         }
     }
