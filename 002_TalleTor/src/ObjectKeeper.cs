@@ -24,8 +24,7 @@ namespace TalleTor {
                 Stream fStream = File.OpenRead(fileName);
                 SoapFormatter sFormat = new SoapFormatter();
                 try {
-                    object oFormat = sFormat.Deserialize(fStream);
-                    return oFormat;
+                    return sFormat.Deserialize(fStream);
                 } catch {
                     throw new UserException("Файл профиля некорректен");
                 } finally {
