@@ -9,13 +9,13 @@ namespace TalleTor.IO.Ports
     {
         private ComPort CP;
         private List<byte> Data;
-        private bool Flag;
+        private bool QuietGap;
         private TimerCallback timerDelegate;
         private bool TimeOut;
         private int SensTimeOut;
         private bool disposed;
         private Timer TimerTimeOut;
-        private Timer TimerFlag;
+        private Timer TimerQuietGap;
 
         #region Construction/Destruction
         public WrapperSyncPort ( ComPort comport )
@@ -23,8 +23,8 @@ namespace TalleTor.IO.Ports
             timerDelegate = new TimerCallback(CheckStatus);
             // Both timers share CheckStatus. State 0 marks a quiet gap and 1 the overall limit.
             // Both are created stopped.
-            TimerTimeOut = new Timer(timerDelegate, 1, -1, -1);
-            TimerFlag = new Timer(timerDelegate, 0, -1, -1);            
+            TimerTimeOut = new Timer(timerDelegate, 1, Timeout.Infinite, Timeout.Infinite);
+            TimerQuietGap = new Timer(timerDelegate, 0, Timeout.Infinite, Timeout.Infinite);            
             if ( comport == null ) 
                 throw new UserException("Объект порта равен null");
 
@@ -49,7 +49,7 @@ namespace TalleTor.IO.Ports
             {
                 // The port may outlive the wrapper, so the wrapper stops taking what it receives.
                 if ( CP != null ) CP.DataReceiveHandler -= new DataReceive(Receive);
-                TimerFlag.Dispose ();
+                TimerQuietGap.Dispose ();
                 TimerTimeOut.Dispose ();
                 this.disposed = true;
             }
@@ -67,14 +67,14 @@ namespace TalleTor.IO.Ports
             SensTimeOut = sensTimeOut;
             Data = new List<byte>();
             CP.Enabled = true;
-            Flag = false;
+            QuietGap = false;
             TimeOut = false;
             // The timers are armed before the send, so an answer that comes at once stops them.
-            TimerTimeOut.Change(timeOut, -1);
-            TimerFlag.Change(SensTimeOut, -1);
+            TimerTimeOut.Change(timeOut, Timeout.Infinite);
+            TimerQuietGap.Change(SensTimeOut, Timeout.Infinite);
             CP.DataSend(sendData);
             
-            while (!Flag && !TimeOut)
+            while (!QuietGap && !TimeOut)
             {
                 Thread.Sleep(0);
             }
@@ -95,15 +95,15 @@ namespace TalleTor.IO.Ports
             // timers.
             lock(this)
             {
-                TimerTimeOut.Change(-1, -1);
-                TimerFlag.Change(-1, -1);
+                TimerTimeOut.Change(Timeout.Infinite, Timeout.Infinite);
+                TimerQuietGap.Change(Timeout.Infinite, Timeout.Infinite);
 
                 for (int i = 0; i < Data.Length; i++)
                 {
                     this.Data.Add(Data[i]);
                 }
 
-                TimerFlag.Change(SensTimeOut, -1);
+                TimerQuietGap.Change(SensTimeOut, Timeout.Infinite);
             }
         }
 
@@ -111,13 +111,13 @@ namespace TalleTor.IO.Ports
         {
             lock(this)
             {
-                TimerTimeOut.Change(-1, -1);
-                TimerFlag.Change(-1, -1);
+                TimerTimeOut.Change(Timeout.Infinite, Timeout.Infinite);
+                TimerQuietGap.Change(Timeout.Infinite, Timeout.Infinite);
 
                 switch ((int)state)
                 {
                     case 0:
-                        Flag = true;
+                        QuietGap = true;
                         break;
                     case 1:
                         TimeOut = true;
