@@ -319,12 +319,12 @@ namespace DeviceConfig {
                     // every two remaining characters share one byte. For "2p3987654": '2' (i=0)
                     // goes to startInx+0; '3' (i=2, one pause) gives trunc(1 - 0.5) = 0, also
                     // startInx+0; '9' (i=3) gives trunc(1.5 - 0.5) = 1.
-                    int ind = startInx + (int)decimal.Truncate(((decimal)(i / 2f - telPauseCounter * 0.5)));
+                    int ind = startInx + (int)decimal.Truncate((decimal)(i / 2f - telPauseCounter * 0.5));
 
                     // Each character becomes one nibble. Digits 1..9 stay as they are, '0' becomes
                     // 10, and a digit right after 'p' (a pause of 1..5) becomes 11..15, so 0 never
                     // appears inside a number.
-                    byte k = (byte)(pauseMode ? (byte)(telNum[i] - '0' + 10) : (telNum[i] == '0' ? (byte)10 : (byte)(telNum[i] - '0')));
+                    byte k = pauseMode ? (byte)(telNum[i] - '0' + 10) : (telNum[i] == '0' ? (byte)10 : (byte)(telNum[i] - '0'));
                     // Even positions (pauses not counted) fill the low nibble and odd ones the
                     // high nibble. For "2p3…" the first byte is 0xD2. This relies on pack being
                     // all zeros before the call, because each nibble is added exactly once.
@@ -456,7 +456,7 @@ namespace DeviceConfig {
                 // While ШС1 is in the first mode, ШС2 cannot be changed and any assignment resets
                 // it to the first mode.
                 if(_train1Mode==TrainModeTypeConverter._valueList[0]) _train2Mode = TrainModeTypeConverter._valueList[0];
-                else _train2Mode = value; ;
+                else _train2Mode = value;
             }
         }
 
@@ -533,10 +533,10 @@ namespace DeviceConfig {
                 case 1:
                     // In network mode the packet is sent with one extra leading byte, 0x3b, and
                     // the original array is left unchanged.
-                    byte[] dtanew = new byte[data.Length + 1];
-                    dtanew[0] = 0x3b;
-                    data.CopyTo(dtanew, 1);
-                    SC.DataSend(dtanew);
+                    byte[] netData = new byte[data.Length + 1];
+                    netData[0] = 0x3b;
+                    data.CopyTo(netData, 1);
+                    SC.DataSend(netData);
                     break;
                 default: break;
             }
@@ -617,12 +617,10 @@ namespace DeviceConfig {
             string name = ((Boolean)e.Value).ToString();
             Bitmap b = (System.Drawing.Bitmap) Properties.Resources.ResourceManager.GetObject(name);
 
-            Rectangle r = e.Bounds;
-
             // Makes the bitmap's background transparent before drawing it into the property grid
             // cell.
             b.MakeTransparent();
-            e.Graphics.DrawImage(b,r);
+            e.Graphics.DrawImage(b, e.Bounds);
             // Each lookup makes a new bitmap, so it is released once drawn.
             b.Dispose();
             return;
